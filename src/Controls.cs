@@ -31,6 +31,9 @@ public class Controls : MonoBehaviour {
 	
 	private bool canGrab = true;
 	
+	private bool mouseDown;
+	private bool mouseUp;
+	
 	private List<HitObject> hitObjects = new List<HitObject>();
 	
 	void Start(){
@@ -42,6 +45,13 @@ public class Controls : MonoBehaviour {
 	public void setWaitingToLayStill()
 	{
 		waitingToLayStill = true;
+	}
+	
+	// Button events last one rendered frame, which may have no physics step: they are kept until
+	// the next FixedUpdate.
+	void Update(){
+		mouseDown |= Input.GetMouseButtonDown(0);
+		mouseUp |= Input.GetMouseButtonUp(0);
 	}
 	
 	void FixedUpdate(){
@@ -63,6 +73,7 @@ public class Controls : MonoBehaviour {
 				Debug.Log("STOP: " + character.velocity.magnitude);
 			}
 		}		
+		mouseDown = mouseUp = false;
 	}
 	
 	void ChooseDirAndShoot(){
@@ -93,7 +104,7 @@ public class Controls : MonoBehaviour {
 		
 		if(canGrab || isGrabbing)
 		{		    
-		    if(!isGrabbing && Input.GetMouseButtonDown(0))
+		    if(!isGrabbing && (mouseDown || Input.GetMouseButtonDown(0)))
 			{
 				isGrabbing = true;
 			}
@@ -114,7 +125,7 @@ public class Controls : MonoBehaviour {
 				}
 			}
 	
-			if( isGrabbing && Input.GetMouseButtonUp(0) )
+			if( isGrabbing && (mouseUp || Input.GetMouseButtonUp(0)) )
 			{
 				
 				isLettingGo = true;

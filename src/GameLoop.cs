@@ -63,7 +63,7 @@ public class GameLoop : MonoBehaviour {
 	}
 	
 	void Update () {
-		if(Input.GetKeyDown(KeyCode.P))
+		if(Input.GetKeyDown(KeyCode.P) && hitObjects.Count > 0)
 		{
 			startRecording(true);
 		}
@@ -83,7 +83,7 @@ public class GameLoop : MonoBehaviour {
 		{
 			Application.LoadLevel("level_3");
 		}
-		if(Input.GetKeyDown(KeyCode.R))
+		if(Input.GetKeyDown(KeyCode.T))
 		{
 			Application.LoadLevel("level_4");
 		}

@@ -69,6 +69,18 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void ClicksInFramesWithoutAPhysicsStepStillShoot() {
+		Play("move 0 0");
+		Input.held.Add(KeyCode.Mouse0);
+		Engine.Frame(false);
+		Play("wait 1", "move -5 0");
+		Input.held.Remove(KeyCode.Mouse0);
+		Engine.Frame(false);
+		Play("wait 1");
+		Assert.Equal(10, Level.body.velocity.x, 4);
+	}
+
+	[Fact]
 	public void RestWaitsFiveFramesAfterTheShot() {
 		Play("move 0 0", "down", "up", "wait 4");
 		Assert.False(Level.body.isKinematic);
@@ -96,6 +108,8 @@ public class GameTests {
 
 	[Fact]
 	public void ReplayRepeatsTheFirstShotAndFiresQueuedShotsAtTheirFrames() {
+		Play("key P");
+		Assert.Equal("pause", GUI.drawn.name);
 		Shoot(-5, 0);
 		Play("wait 150", "key LeftArrow 10");
 		int frame = Level.loop.getCurrentFrame();
@@ -113,7 +127,8 @@ public class GameTests {
 	public void LevelKeysAskForTheirLevels() {
 		var log = Play("key R");
 		Assert.Contains("LoadLevel " + Application.loadedLevel, log);
-		Assert.Contains("LoadLevel level_4", log);
+		Assert.DoesNotContain("level_4", log);
+		Assert.Contains("LoadLevel level_4", Play("key T"));
 		Assert.Contains("LoadLevel level_1", Play("key Q"));
 		Assert.Contains("LoadLevel level_2", Play("key W"));
 		Assert.Contains("LoadLevel level_3", Play("key E"));

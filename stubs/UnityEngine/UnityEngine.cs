@@ -48,7 +48,7 @@ public struct RaycastHit {
 	public Vector3 point;
 }
 
-public enum KeyCode { P, Q, W, E, R, LeftArrow, RightArrow, Mouse0 }
+public enum KeyCode { P, Q, W, E, R, T, LeftArrow, RightArrow, Mouse0 }
 
 public enum ForceMode { Impulse }
 
@@ -206,14 +206,17 @@ public static class Engine {
 		script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(script, args);
 	}
 
-	public static void Frame() {
+	// A frame at a high frame rate may have no physics step.
+	public static void Frame(bool step = true) {
 		var scripts = All<MonoBehaviour>();
 		foreach (var s in scripts.Where(s => !s.started)) {
 			s.started = true;
 			Send(s, "Start");
 		}
-		foreach (var s in scripts) Send(s, "FixedUpdate");
-		foreach (var body in All<Rigidbody>()) body.Step();
+		if (step) {
+			foreach (var s in scripts) Send(s, "FixedUpdate");
+			foreach (var body in All<Rigidbody>()) body.Step();
+		}
 		foreach (var trigger in All<Collider>().Where(c => c.isTrigger)) {
 			foreach (var body in All<Rigidbody>()) {
 				bool inside = trigger.bounds.Intersects(body.collider.bounds);
