@@ -98,8 +98,7 @@ public class GameLoop : MonoBehaviour {
 					Debug.Log("FOUND HIT OBJECT");
 					Vector3 dir;
 				    float dist;		    
-					var tmp = ho.startPoint - ho.endPoint ;
-					dir = tmp.normalized;
+					dir = (ho.startPoint - ho.endPoint).normalized;
 					dist = (ho.startPoint - ho.endPoint).magnitude;
 					
 					character.rigidbody.isKinematic = false;
